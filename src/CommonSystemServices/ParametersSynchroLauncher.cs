@@ -1,0 +1,131 @@
+using ArchitectureLayer.Architecture.Attributes;
+using ArchitectureLayer.Services;
+using DD.SysDev.Architecture;
+using System;
+using DD.FM.Architecture;
+using ParametersManager.Valorizations.Attributes;
+
+namespace CommonSystemServices
+{
+    /// <summary>
+    /// Polls each sub-device's parameter synchronisation, and disconnects once a failing device's
+    /// life check reports that communication is lost.
+    /// </summary>
+    [DefaultService(true)]
+    public class ParametersSynchroLauncher : ArchitectureLayer.Services.AsynchronousServiceLoop, IAsynchronousServiceLauncher
+    {
+        #region Attributes
+
+        IDeviceBrick systemDevice;
+        IDeviceBrick currentDevice;
+
+        const string SERVICE_ID = "ParametersSynchro";
+
+        const int WAIT_TIME = 100;
+
+        const string LIFE_COMM_ID = "LifeCommunication";
+        const string COMM_LOST_ATTRIBUTE_PATH = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#CommunicationLost|ATB#value";
+        const string FUNCTION_MANAGER_BRICK_PATH = "ATV31#FunctionModule#FunctionModule.DD.UserFunctions";
+        const string DISCONNECT_FUNCTION = "Disconnect";
+
+        #endregion
+
+        #region Constructor
+
+        public ParametersSynchroLauncher(IDeviceBrick serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
+        {
+            this.systemDevice = serviceOwner;
+        }
+
+        #endregion
+
+        #region Overrides
+
+        public override bool BeforeRun(params object[] arguments)
+        {
+            // An optional first int argument sets the loop's wait time in milliseconds.
+            if (arguments != null && arguments.Length > 0 && arguments[0] is int)
+            {
+                base.ChangeWaitTime((int)arguments[0]);
+            }
+
+            return true;
+        }
+
+        public override object[] AfterRun(bool interupted, params object[] arguments)
+        {
+            // Only the last device visited is ended here; currentDevice is null if no step has run
+            // yet.
+            currentDevice.EndSynchronousDeviceService(SERVICE_ID);
+            return new object[] { true };
+        }
+
+        protected override void DoOneStep()
+        {
+            IAttribute communicationLostAttribute = systemDevice.ExtraDataParametersManager.GetAttribute(COMM_LOST_ATTRIBUTE_PATH);
+
+            // On n'execute SynchroService que si il n'y a pas de coupure de communication
+            // communicationLostAttribute peut être null si la pile de communication est en train d'être libérée
+            if (communicationLostAttribute == null || communicationLostAttribute.AsBoolean() == false)
+            {
+                foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
+                {
+                    currentDevice = device;
+
+                    if (!LaunchParametersSynchroServices(device))
+                    {
+                        if (currentDevice.SynchronousServiceExists(LIFE_COMM_ID))
+                        {
+                            object[] result = currentDevice.ExecuteSynchronousDeviceService(LIFE_COMM_ID);
+                            if (result != null && result.Length > 0 && ((bool)result[0]))
+                            {
+                                FunctionsManagerBrick functionManagerBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(FUNCTION_MANAGER_BRICK_PATH);
+                                // Skips the disconnect when it cannot run or when another loop has
+                                // already flagged the loss, so Disconnect runs only once.
+                                if (functionManagerBrick == null || communicationLostAttribute == null || communicationLostAttribute.AsBoolean())
+                                {
+                                    break;
+                                }
+
+                                // The flag is raised before disconnecting, so the next step of
+                                // either synchronisation loop skips all devices.
+                                communicationLostAttribute.ChangeFrom(this, true);
+                                functionManagerBrick.ExecuteFunctionId(DISCONNECT_FUNCTION, this);
+                                return;
+                            }                            
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns false only when the service reports true in its second result slot; a missing
+        /// service or a short result counts as success.
+        /// </summary>
+        bool LaunchParametersSynchroServices(IDeviceBrick device)
+        {
+            bool ret = true;
+
+            if (device.SynchronousServiceExists(SERVICE_ID))
+            {
+                object[] result = device.ExecuteSynchronousDeviceService(SERVICE_ID, null);
+                if (result != null)
+                {
+                    if (result.Length > 1 && result[1] is bool)
+                    {
+                        ret = !((bool)result[1]);
+                    }
+                }
+            }
+
+            return ret;
+        }
+
+        public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {}
+
+        #endregion
+    }
+}
