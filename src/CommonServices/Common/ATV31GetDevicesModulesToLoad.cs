@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DD.SysDev.Architecture;
 using DD.SysDev.System;
-using ParametersManager.LocalizationService;
-using ParametersManager.HistoryService;
-using ParametersManager.Parameters;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 

@@ -1,4 +1,4 @@
-using GUILibraryInterfaces.Common;
+using PropertyModel = GUILibraryInterfaces.Common.PropertyModel;
 
 namespace CommonServices.Common
 {

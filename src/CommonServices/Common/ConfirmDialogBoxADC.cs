@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Collections;
-using GUIManager;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces;
 using DD.FM;

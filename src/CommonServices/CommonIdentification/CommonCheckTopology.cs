@@ -4,18 +4,12 @@ using System.Globalization;
 
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Services.Configuration;
-using ArchitectureLayer.Services.Messages;
-using ArchitectureLayer.Services.ServicePort;
 
 using ATV31Drivev1ModbusDeviceServices;
 
-using CommonServices.CommonUserInterface;
 
 using DD.FM;
-using DD.PM;
 using DD.SysDev.Architecture;
-using DD.GM;
 
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;

@@ -12,12 +12,10 @@ namespace CommonServices.DeviceConversion
     using ParametersManager.Valorizations.Parameters;
     using ParametersManager.Valorizations.Attributes;
     using ParametersManager.Architecture;
-    using ParametersManager.Strings;
 
 
     using ArchitectureLayer.Services;
     using ArchitectureLayer.Architecture;
-    using ArchitectureLayer.Architecture.Layers;
     using DD.FM;
     using Microsoft.Win32;
 

@@ -4,14 +4,12 @@ namespace CommonServices.DeviceConversion
 
     using ArchitectureLayer.Services;
     using ArchitectureLayer.Architecture;
-    using ArchitectureLayer.Architecture.Layers;
 
     using ParametersManager.Valorizations.Attributes;
     using ParametersManager.Valorizations.Configurations;
     using ParametersManager.Valorizations.Groups;
     using ParametersManager.Valorizations.Parameters;
     using ParametersManager.Tools;
-    using ParametersManager.Strings;
     using ParametersManager.Valorizations.Model;
 
     using DD.SysDev.System;

@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace Tests
+{
+    public class CheckTests
+    {
+        [Fact]
+        public void CheckCompatibilityDataSucceeds()
+        {
+            Assert.Equal("{SUCCESS}", TestHost.Format(new TestHost().Run("CheckCompatibilityData")));
+        }
+    }
+}
