@@ -34,7 +34,7 @@ namespace CommonServices.DeviceConversion
             // btnCancel
             // 
             this.btnCancel.DialogResult = DialogResult.Cancel;
-            this.btnCancel.Location = new System.Drawing.Point(222, 101);
+            this.btnCancel.Location = new System.Drawing.Point(238, 101);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
             this.btnCancel.TabIndex = 5;
@@ -44,7 +44,7 @@ namespace CommonServices.DeviceConversion
             // btnOk
             // 
             this.btnOk.DialogResult = DialogResult.OK;
-            this.btnOk.Location = new System.Drawing.Point(141, 101);
+            this.btnOk.Location = new System.Drawing.Point(157, 101);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
             this.btnOk.TabIndex = 4;
@@ -63,7 +63,7 @@ namespace CommonServices.DeviceConversion
             // cmbReference
             // 
             this.cmbReference.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cmbReference.Location = new System.Drawing.Point(154, 27);
+            this.cmbReference.Location = new System.Drawing.Point(170, 27);
             this.cmbReference.Name = "cmbReference";
             this.cmbReference.Size = new System.Drawing.Size(143, 21);
             this.cmbReference.TabIndex = 1;
@@ -80,7 +80,7 @@ namespace CommonServices.DeviceConversion
             // cmbFirmware
             // 
             this.cmbFirmware.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cmbFirmware.Location = new System.Drawing.Point(154, 62);
+            this.cmbFirmware.Location = new System.Drawing.Point(170, 62);
             this.cmbFirmware.Name = "cmbFirmware";
             this.cmbFirmware.Size = new System.Drawing.Size(143, 21);
             this.cmbFirmware.TabIndex = 3;
@@ -89,7 +89,7 @@ namespace CommonServices.DeviceConversion
             // 
             this.AcceptButton = this.btnOk;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(327, 141);
+            this.ClientSize = new System.Drawing.Size(340, 141);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.cmbReference);
             this.Controls.Add(this.label2);
