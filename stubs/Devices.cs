@@ -94,7 +94,7 @@ namespace DD.SysDev.Architecture
 
 namespace DD.SysDev.System
 {
-    public enum CompatibilityTestResult { SUCCESS, FAILED }
+    public enum CompatibilityTestResult { SUCCESS }
 
     public enum ServiceResult { IsAuthorized, IsntAuthorized }
 
