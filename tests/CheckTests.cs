@@ -105,8 +105,7 @@ namespace Tests
                 texts = new[] { "confirmationLabel", "question" }.Select(n => box.Controls[n].Text).ToArray();
                 TestHost.Button(box, "btnOk").PerformClick();
             };
-            // OK only closes the box and sets no result, so the cast of the empty slot fails.
-            Assert.Equal(ConfirmDialogBoxADC.ModalResult.mrError, ConfirmDialogBoxADC.ShowModal(host.Kernel, new object[] { new[] { "Header", "Body" }.ToList() }));
+            Assert.Equal(ConfirmDialogBoxADC.ModalResult.mrOk, ConfirmDialogBoxADC.ShowModal(host.Kernel, new object[] { new[] { "Header", "Body" }.ToList() }));
             Assert.Equal(new[] { "Header", "Body" }, texts);
         }
 

@@ -122,7 +122,7 @@ namespace CommonServices.Common
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            // Only closes the box; no result value is set here.
+            ((Object[])Result)[0] = ModalResult.mrOk;
             CloseDialogBox();
         }
 
