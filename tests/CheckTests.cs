@@ -146,6 +146,10 @@ namespace Tests
 
             host = new TestHost("host.device = DriveAtv312", "MDL#DeviceParameters|CFG#RAM|PRM#O1CT|ATB#Value = 15", "MDL#DeviceParameters|CFG#RAM|PRM#GPRX|ATB#Value = 4");
             Assert.Equal("{0BC200040BC300000BC400000BEA00010BEB00010CE500000D490003}", TestHost.Format(host.Run("GetCompatibilityData")));
+
+            // Once the drive is removed its parameters are no longer read.
+            host.SystemDevice.SubDevices.Remove("DriveAtv312");
+            Assert.Equal("{0BC200010BC300000BC400000BEA00000BEB00000CE500000D490000}", TestHost.Format(host.Run("GetCompatibilityData")));
         }
 
         [Fact]

@@ -63,6 +63,13 @@ namespace Tests
             Assert.Equal(new[] { "V5.1IE50", "V5.1IE52", "V5.1IE53", "V5.2IE55" }, firmware);
             Assert.Equal("ATV312HU15S6", host.Attribute(Temp312 + "Reference_52IE55"));
             Assert.Equal("", host.Attribute(Temp312 + "Reference_51IE54"));
+
+            // With no firmware to offer, OK writes nothing.
+            host = new TestHost(Saved31 + "Reference = ATV31H018M2", Saved31 + "Version = V1.7IEXX",
+                "MDL#Topology|CFG#System_Current|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Version|PPT#SupportedValues = empty");
+            OnDialog((reference, version, dialog) => TestHost.Button(dialog, "btnOk").PerformClick());
+            Assert.Equal("{True}", TestHost.Format(host.Run("DeviceConversion.SetTopology")));
+            Assert.Equal("", host.Attribute(Temp312 + "Reference"));
         }
 
         [Fact]

@@ -34,6 +34,11 @@ namespace Tests
             Assert.Equal("V1.7IE53", host.Attribute(Id + "Internal Card 2 Info.Version"));
             Assert.Equal("XX X2 33 334 444", host.Attribute(Id + "Internal Card 2 Info.SerialNumber"));
 
+            host = Host(Atv31Loaded);
+            host.Drive.Registers.Remove(1675);
+            Assert.Equal("{True}", TestHost.Format(host.Run("CheckReference")));
+            Assert.Equal(" ", host.Attribute(Id + "Product Serial Number"));
+
             host = Host(Atv31Loaded, "drive.protocol = CANopen");
             Assert.Equal("{True}", TestHost.Format(host.Run("CheckReference")));
             Assert.Equal("", host.Attribute(Id + "Vendor Name"));
@@ -81,6 +86,14 @@ namespace Tests
             host = Host(Atv31Loaded, "drive.register.3010 = 3");
             Assert.Equal("{False, True}", TestHost.Format(host.Run("CheckPhysicalTopology")));
 
+            // Without a drive device the project's supported groups are checked against the drive's.
+            host = Host("host.device = none", "drive.register.3401 = 0x0083", "drive.register.3050 = 3");
+            Assert.Equal("{True, False}", TestHost.Format(host.Run("CheckPhysicalTopology")));
+            Assert.Equal("DRIVE_SUP", host.Attribute(Mode + "DowngradedMode|ATB#value"));
+            host.Drive.Registers.Remove(3050);
+            Assert.Equal("{False, False}", TestHost.Format(host.Run("CheckPhysicalTopology")));
+            Assert.Equal("1", host.Attribute(Temp312 + "VGP"));
+
             host = Host("drive.online = false");
             Assert.Equal("{False, False}", TestHost.Format(host.Run("CheckPhysicalTopology")));
             Assert.Equal(new[] { "Error: Connection to the drive failed." }, host.Kernel.ServicesManager.Errors);
@@ -116,6 +129,9 @@ namespace Tests
             Assert.Equal("0004", host.Attribute(Current312 + "GPRX"));
             Assert.Equal("XX X2 33 334 444", host.Attribute(Current312 + "Internal Card 2 Info.SerialNumber"));
             Assert.Equal("", host.Attribute(Current31 + "PRM#DriveAtv31_Identification|ATB#DriveAtv31_Reference"));
+            host.Drive.Registers[3401] = 3;
+            Assert.Equal("{True}", TestHost.Format(host.Run("UpdateFromPhysical")));
+            Assert.Equal("ATV31H018M2", host.Attribute(Current31 + "PRM#DriveAtv31_Identification|ATB#DriveAtv31_Reference"));
 
             host = Host(Current31 + "PRM#DriveAtv31_Identification|ATB#DriveAtv31_Reference = ATV31H037M2");
             host.Drive.Registers.Remove(3403);

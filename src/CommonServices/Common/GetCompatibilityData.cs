@@ -84,11 +84,12 @@ namespace CommonServices.Common
 
             // get system specificities
             bool devicePlc3031 = false;
+            devcicePM = null;
            
             if (device != null)
             {
                 // Kept in a field because the getters read device parameters through it. When
-                // there is no device it keeps the value from an earlier run, or stays null.
+                // there is no device it is null and those getters give "0000".
                 devcicePM = device.ParametersManager;
                 // A device id ending in "312" selects the ATV312 topology path and the O1CT/GPRX
                 // area rule.
@@ -151,7 +152,7 @@ namespace CommonServices.Common
         {
             string result = "0000";
             string NDSPath = PATH_VGP;
-            string rawValue = devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -166,7 +167,7 @@ namespace CommonServices.Common
         {
             string result = "0000";
             string NDSPath = PATH_VFD;
-            string rawValue = devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -221,7 +222,7 @@ namespace CommonServices.Common
         {
             string result = "0000";
             string NDSPath = PATH_SPN;
-            string rawValue = devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -234,7 +235,7 @@ namespace CommonServices.Common
         {
             string result = "0000";
             string NDSPath = PATH_TSP;
-            string rawValue = devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();

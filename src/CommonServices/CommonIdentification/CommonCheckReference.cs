@@ -214,8 +214,7 @@ namespace CommonServices.CommonIdentification
 
             try
             {
-                // Any parse failure is swallowed by the empty catch and returns the result so far,
-                // which is OK at this point.
+                // Any parse or read failure is caught and gives NOK.
                 ushort initVGP = UInt16.Parse(vgpDeviceAttribute.AsString());
                 ushort initTSP = UInt16.Parse(tspDeviceAttribute.AsString());
 
@@ -299,6 +298,7 @@ namespace CommonServices.CommonIdentification
             }
             catch (Exception)
             {
+                result = CompatResult.NOK;
             }
 
             return result;
@@ -318,8 +318,7 @@ namespace CommonServices.CommonIdentification
             string serialNumberFormatted = " ";
 
             // The four reads are concatenated into one string. At least 16 characters are needed
-            // for indexes 7 to 15, otherwise an IndexOutOfRangeException escapes to DoExecute. A
-            // failed first read leaves a single-space value.
+            // for indexes 7 to 15; fewer, after a failed read, leave a single-space value.
             ushort[] serialNumberMsb = new ushort[] { 1673, 1674, 1675, 1676 };
 
             // Here we read each part of the serial number
@@ -331,7 +330,7 @@ namespace CommonServices.CommonIdentification
                 serialNumberAscii = serialNumberAscii + retReadSerialNumber1[1];
             }
 
-            if (!string.IsNullOrEmpty(serialNumberAscii))
+            if (serialNumberAscii != null && serialNumberAscii.Length >= 16)
             {
                 serialNumberFormatted = "XX X" + serialNumberAscii[7] + " "
                     + serialNumberAscii[8] + serialNumberAscii[9] + " "
@@ -366,7 +365,7 @@ namespace CommonServices.CommonIdentification
                 serialNumber = serialNumber + retReadIdentification[1];
             }
 
-            if (serialNumber != string.Empty)
+            if (serialNumber.Length >= 16)
             {
                 powerBoardSerialNumberFormatted = "XX X" + serialNumber[7] + " "
                     + serialNumber[8] + serialNumber[9] + " "

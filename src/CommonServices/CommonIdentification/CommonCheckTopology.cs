@@ -363,6 +363,7 @@ namespace CommonServices.CommonIdentification
                 
                 else if (deviceVGP >= driveMinimumVGP)
                 {
+                    compatible = true;
                     IAttribute extraDataDowngradedCom = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDCOMPATH);
                     IAttribute extraDataDowngradedMode = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDMODEPATH);
                     extraDataDowngradedCom.ChangeFrom(this, true);
@@ -373,12 +374,11 @@ namespace CommonServices.CommonIdentification
             //lecture de la vgp du variateur.
             if (!ReadCompatParameter(3050, ref driveVGP))
             {
-                // A failed 3050 read is only provisional. driveVGP stays 0, so the check below
-                // then sets compatible back to true.
+                // A failed 3050 read fails the check; the project VGP is left as it is.
                 compatible = false;
             }
             //Test pour voir si le monodem est compatible.
-            if (deviceVGP >= driveVGP)
+            else if (deviceVGP >= driveVGP)
             {
                 compatible = true;
 

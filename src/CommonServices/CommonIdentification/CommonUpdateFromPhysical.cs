@@ -188,7 +188,7 @@ namespace CommonServices.CommonIdentification
             if (schIden != null && schIden.Length != 0 && schIden.Length == 3)
             {
               string temp = schIden[2];
-              if (temp.Length > 2)
+              if (temp.Length > 3)
               {
                 if (currentDriveType == DRIVE_ATV31)
                 {
@@ -234,6 +234,7 @@ namespace CommonServices.CommonIdentification
     /// </summary>
     private void getDriveType()
     {
+      currentDriveType = DRIVE_ATV31;
       object[] tspRead = ReadParameter(TSP_ADDRESS);
 
       if (tspRead != null && tspRead.Length == 2)
@@ -241,8 +242,7 @@ namespace CommonServices.CommonIdentification
         try
         {
           // The second element of a read is parsed as hexadecimal text, so "0080" gives 0x0080 and
-          // selects the ATV312; any parse failure is swallowed and the type stays at its previous
-          // value.
+          // selects the ATV312; any parse failure is swallowed and the type stays DriveAtv31.
           ushort tspValue = ushort.Parse((string)tspRead[1], System.Globalization.NumberStyles.HexNumber);
 
           // Only bit 0x0080 is tested; other bits of the value are ignored, e.g. 0x00A0 also
@@ -280,7 +280,7 @@ namespace CommonServices.CommonIdentification
           vendorName = schIden[0];
           reference = schIden[1];
           string temp = schIden[2];
-          if (temp.Length > 2)
+          if (temp.Length > 3)
           {
             if (currentDriveType == DRIVE_ATV31)
             {

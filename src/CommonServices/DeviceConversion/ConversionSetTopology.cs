@@ -170,11 +170,11 @@ namespace CommonServices.DeviceConversion
                     if (dialog.ShowDialog() == DialogResult.OK)
                     {
                         #region COPY THE SELECTED REFERENCE AND FIRMWARE
-                        if (string.IsNullOrEmpty(newReference))
+                        if (string.IsNullOrEmpty(dialog.SelectedReference))
                         {
                             return new object[] { true };
                         }
-                        if (string.IsNullOrEmpty(newFirmware))
+                        if (string.IsNullOrEmpty(dialog.SelectedFirmware))
                         {
                             return new object[] { true };
                         }
@@ -201,7 +201,10 @@ namespace CommonServices.DeviceConversion
                 else
                 {
                     DD.FM.MsgConf msgConf = new DD.FM.MsgConf(DD.FM.MsgIco.Warning, DD.FM.MsgStyle.Modeless, DD.FM.MsgBt.Ok, "Device Conversion");
-                    functionsManagerBrick.DisplayMessageDialogBox(msgConf, new List<string> { "Reference not supported for Device Conversion" });
+                    if (functionsManagerBrick != null)
+                    {
+                        functionsManagerBrick.DisplayMessageDialogBox(msgConf, new List<string> { "Reference not supported for Device Conversion" });
+                    }
                     this.kernel.ServicesManager.NotifyError(ErrorLevel.Error, (finalReference + " is not supported for Device Conversion"));
                 }
                 #endregion
