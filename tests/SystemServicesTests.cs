@@ -36,6 +36,7 @@ namespace Tests
             TestHost host = new TestHost(Atv31Module);
             Assert.Equal("{31}", Convert(host, "GetEditModeIncrementedValue", Acc, "30"));
             Assert.Equal("{9999}", Convert(host, "GetEditModeIncrementedValue", Acc, "9999"));
+            Assert.Equal("{9999.5}", Convert(host, "GetEditModeIncrementedValue", Acc, "9999.5"));
             Assert.Equal("{0}", Convert(host, "GetEditModeDecrementedValue", Acc, "0"));
             Assert.Equal("{No}", Convert(host, "GetEditModeDecrementedValue", Ben + "Value", "No"));
             Assert.Equal("{True}", Convert(host, "IsValueInRangeOfAttribute", Acc, "50"));
@@ -44,6 +45,9 @@ namespace Tests
             Assert.Equal("30", host.Attribute(Acc));
             Assert.Equal("{True}", Convert(host, "WriteEditModeValueToAttribute", Acc, "45"));
             Assert.Equal("45", host.Attribute(Acc));
+
+            host = new TestHost(Atv31Module, "MDL#DeviceParameters|CFG#RAM|PRM#ACC|ATB#MaxValue = 99.9");
+            Assert.Equal("{31}", Convert(host, "GetEditModeIncrementedValue", Acc, "30"));
         }
 
         [Theory]
@@ -62,10 +66,9 @@ namespace Tests
             Assert.Equal("True", host.Attribute(CommunicationLost));
             Assert.Single(host.Output.Split('\n'), l => l.StartsWith("function Disconnect"));
 
-            // With the loss already flagged no device is visited, and AfterRun then finds no
-            // current device.
+            // With the loss already flagged no device is visited.
             host = new TestHost(CommunicationLost + " = true");
-            Assert.Throws<NullReferenceException>(() => host.Run(serviceId));
+            Assert.Equal("{True}", TestHost.Format(host.Run(serviceId)));
             Assert.DoesNotContain("drive:", host.Output);
         }
 
@@ -78,6 +81,11 @@ namespace Tests
             Assert.Contains("drive: UploadDevice -> True", host.Output);
             Assert.Equal("False", host.Attribute(Running));
             Assert.Equal(DateTime.Now.Hour + ":", host.Attribute("MDL#Environment|CFG#Operate|PRM#SettingPanelStatus|ATB#value").Substring(0, DateTime.Now.Hour.ToString().Length + 1));
+
+            host = new TestHost();
+            host.DriveDevice.DeviceServices["UploadDevice"] = arguments => { throw new TimeoutException(); };
+            Assert.Throws<TimeoutException>(() => host.Run("UploadSystem"));
+            Assert.Equal("False", host.Attribute(Running));
 
             host = new TestHost(Running + " = true");
             Assert.Equal("{True}", TestHost.Format(host.Run("UploadSystem")));

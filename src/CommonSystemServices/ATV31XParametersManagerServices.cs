@@ -67,6 +67,7 @@ namespace CommonSystemServices
                     }
                     catch
                     {
+                        m_ps2PmPort = null;
                     }
                 }
 
@@ -181,9 +182,9 @@ namespace CommonSystemServices
 
                 if (this.Ps2PMPort != null)
                 {
-                    // MaxValue must parse as an unsigned 16-bit number, otherwise this throws.
-                    ushort maxValue = UInt16.Parse(((IAttribute)((IParameter)relatedAttribute.Parent).GetAttribute("MaxValue")).AsString());
+                    double maxValue = Double.Parse(((IAttribute)((IParameter)relatedAttribute.Parent).GetAttribute("MaxValue")).AsString(), System.Globalization.CultureInfo.InvariantCulture);
                     ushort valueFromCalcul;
+                    double valueFromResult;
                     if (UInt16.TryParse(result, out valueFromCalcul)) {
                         if (valueFromCalcul <= maxValue)
                         {
@@ -194,7 +195,7 @@ namespace CommonSystemServices
                             result = this.Ps2PMPort.TransformRealValueToDisplayedValue(relatedAttribute, oldRealValue);
                         }
                     }
-                    else if (UInt16.Parse(relatedAttribute.AsObject().ToString()) <= maxValue)
+                    else if (!Double.TryParse(result, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out valueFromResult) || valueFromResult <= maxValue)
                     {
                         result = this.Ps2PMPort.TransformRealValueToDisplayedValue(relatedAttribute, result);
                     }
@@ -391,7 +392,7 @@ namespace CommonSystemServices
         /// </summary>
         protected override string GetRawValueFromDisplayModeValue(IAttribute relatedAttribute, string displayModeValue)
         {
-            string result = displayModeValue;
+            string result = base.GetRawValueFromDisplayModeValue(relatedAttribute, displayModeValue);
 
             if (result != null)
             {

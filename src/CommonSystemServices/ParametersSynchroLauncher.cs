@@ -55,9 +55,11 @@ namespace CommonSystemServices
 
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            // Only the last device visited is ended here; currentDevice is null if no step has run
-            // yet.
-            currentDevice.EndSynchronousDeviceService(SERVICE_ID);
+            // Ends the service on every sub-device, whether or not a step has visited it.
+            foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
+            {
+                device.EndSynchronousDeviceService(SERVICE_ID);
+            }
             return new object[] { true };
         }
 

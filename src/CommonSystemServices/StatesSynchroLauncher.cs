@@ -48,9 +48,11 @@ namespace CommonSystemServices
 
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            // Ends the service only on the last device visited, which is null if the loop never
-            // stepped.
-            currentDevice.EndSynchronousDeviceService(SERVICE_ID);
+            // Ends the service on every sub-device, whether or not a step has visited it.
+            foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
+            {
+                device.EndSynchronousDeviceService(SERVICE_ID);
+            }
             return new object[] { true };
         }
 

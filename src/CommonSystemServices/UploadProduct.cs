@@ -93,12 +93,17 @@ namespace CommonSystemServices
 
             if (executeBackup == true)
             {
-                uploadSuceeded = LaunchUpload(systemDevice);
-
-                if (uploadDownloadRunningAttribute != null)
+                try
                 {
-                    // The flag is cleared whether or not the upload succeeded.
-                    uploadDownloadRunningAttribute.ChangeFrom(this, false);
+                    uploadSuceeded = LaunchUpload(systemDevice);
+                }
+                finally
+                {
+                    if (uploadDownloadRunningAttribute != null)
+                    {
+                        // The flag is cleared whether or not the upload succeeded or threw.
+                        uploadDownloadRunningAttribute.ChangeFrom(this, false);
+                    }
                 }
                 if (settingPanelStatusAttribute != null)
                 {
