@@ -33,11 +33,10 @@ namespace CommonServices.Common
 		private const string REFERENCE_SELECTED_ITEM_PATH_52IE55 = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_Reference_52IE55";
 		
 		/// <summary>
-		/// The constant name ends in 52IE54, but the attribute it builds ends in _Reference_51IE54.
 		/// With DRIVE_ATV312 it gives "...ATB#DriveAtv312_Reference_51IE54". It is used only by
 		/// DriveAtv312_v54.
 		/// </summary>
-		private const string REFERENCE_SELECTED_ITEM_PATH_52IE54 = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_Reference_51IE54";
+		private const string REFERENCE_SELECTED_ITEM_PATH_51IE54 = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_Reference_51IE54";
 
 		private const string FIRMWARE_VERSION_SELECTED_ITEM_PATH = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_Version";
 
@@ -205,12 +204,12 @@ namespace CommonServices.Common
 			{
 				// Is level ATV312 or ATV31 in expert
 				// Recuperation sur l'appli du level
-				IAttribute aStatesAttribute = ((DeviceBrick)this.systemDevice).ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#SwitchMode");
+				IAttribute aStatesAttribute = this.systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#SwitchMode");
 				// The mode source is read from ExtraDataParametersManager, while the two
 				// standard-mode flags are read from ParametersManager. They are two separate
 				// stores, so a flag written here does not change the application setting.
-				IAttribute driveATV31StandardParameter = ((DeviceBrick)this.systemDevice).ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#DriveAtv31_Temp|PRM#DriveAtv31_Identification|ATB#DriveAtv31_IsStandardMode");
-                IAttribute driveATV312StandardParameter = ((DeviceBrick)this.systemDevice).ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#DriveAtv312_Temp|PRM#DriveAtv312_Identification|ATB#DriveAtv312_IsStandardMode");
+				IAttribute driveATV31StandardParameter = this.systemDevice.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#DriveAtv31_Temp|PRM#DriveAtv31_Identification|ATB#DriveAtv31_IsStandardMode");
+                IAttribute driveATV312StandardParameter = this.systemDevice.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#DriveAtv312_Temp|PRM#DriveAtv312_Identification|ATB#DriveAtv312_IsStandardMode");
 				if(aStatesAttribute != null && driveATV31StandardParameter != null)
 				{
 					// Only an empty flag is filled. A YES or NO already set by the user or loaded
@@ -396,12 +395,12 @@ namespace CommonServices.Common
             // three paths are formatted with DRIVE_ATV31, so they point to the DriveAtv31_Temp
             // identification block.
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
         /// <summary>
@@ -535,12 +534,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
         /// <summary>
@@ -674,12 +673,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
         /// <summary>
@@ -813,12 +812,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV31);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV31);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
 
@@ -904,12 +903,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
 
@@ -989,12 +988,12 @@ namespace CommonServices.Common
 			// The reference is read from the _Reference_51IE54 attribute, not from the plain
 			// _Reference attribute used by the standard V54 entry. A drive must carry its
 			// reference in that attribute to match this module.
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH_52IE54, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH_51IE54, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
 		/// <summary>
@@ -1028,12 +1027,12 @@ namespace CommonServices.Common
             List<TopologyParameter> list = new List<TopologyParameter>();
 			// The reference is read from the _Reference_52IE55 attribute. The mode condition is
 			// still appended last, so the condition order matches the other configurations.
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH_52IE55, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH_52IE55, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
 
@@ -1118,12 +1117,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
         /// <summary>
@@ -1199,12 +1198,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
 		/// <summary>
@@ -1236,12 +1235,12 @@ namespace CommonServices.Common
             };
 
             List<TopologyParameter> list = new List<TopologyParameter>();
-			string referenceItemPath1 = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			string referenceItemPath = String.Format(REFERENCE_SELECTED_ITEM_PATH, DRIVE_ATV312);
 			string firmwareVersionItemPath = String.Format(FIRMWARE_VERSION_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			string standardMotorControl = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
-			list.Add(new TopologyParameter(referenceItemPath1, references));
+			string standardModeItemPath = String.Format(STANDARD_SELECTED_ITEM_PATH, DRIVE_ATV312);
+			list.Add(new TopologyParameter(referenceItemPath, references));
             list.Add(new TopologyParameter(firmwareVersionItemPath, firmwares));
-            list.Add(new TopologyParameter(standardMotorControl, standard));
+            list.Add(new TopologyParameter(standardModeItemPath, standard));
             return list;
         }
         #endregion Configurations
