@@ -99,7 +99,7 @@ namespace CommonServices.Common
         /// <param name="serviceOwner">System Device instance
         /// </param>
         public CheckOperationAllowed(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             // The owner must be a SystemDeviceBrick, or this cast throws at construction.
             m_SystemDevice = (SystemDeviceBrick)serviceOwner;
@@ -223,7 +223,7 @@ namespace CommonServices.Common
                 if (protaPm != null)
                 {
                     IAttribute protaAttTriggerState = protaPm.GetElement("MDL#ExtraDataPM|CFG#ScopeAcquisition|ATB#ScopeStateCurrent") as IAttribute;
-                    IAttribute motorRunning = (IAttribute)m_SystemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#DeviceStates|PRM#MotorRunning|ATB#value");
+                    IAttribute motorRunning = m_SystemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#DeviceStates|PRM#MotorRunning|ATB#value");
                     // The comparison is case-sensitive and must match the state text exactly.
                     if (protaAttTriggerState != null && protaAttTriggerState.AsString().Equals("TRIGGERING"))
                     {
@@ -234,7 +234,7 @@ namespace CommonServices.Common
                     {
                         // A running motor blocks saving only while this command state is also
                         // true.
-                        IAttribute commandReceived = (IAttribute)m_SystemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_IsConnected|ATB#command.state");
+                        IAttribute commandReceived = m_SystemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_IsConnected|ATB#command.state");
                         if (commandReceived != null && commandReceived.AsBoolean())
                         {
                             this.kernel.ServicesManager.NotifyError(ErrorLevel.Warning, "Motor is running.Can not save at this point. Please try later");
@@ -318,7 +318,7 @@ namespace CommonServices.Common
 
             switch (strCurrentProtocol)
             {
-                case "5acf9421-8950-4d76-845d-0dba019a4944": // COPEN
+                case CANOPEN_ID:
                     // Without a connection id, no request is sent and the method returns false.
                     if (m_ConnectionId != String.Empty)
                     {
@@ -330,7 +330,7 @@ namespace CommonServices.Common
                         {
                             break;
                         }
-                        object[] res = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("CAN_SDO_UPLOAD", new object[] { m_ConnectionId, index, subindex, "segment", TIME_OUT });
+                        object[] res = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("CAN_SDO_UPLOAD", new object[] { m_ConnectionId, index, subindex, TRANSFERT_TYPE, TIME_OUT });
                         // The SDO upload returns the value as a hex string at index 2.
                         ok = (res != null) && (res.Length > 2);
                         if (ok)
@@ -338,8 +338,8 @@ namespace CommonServices.Common
                             // The byte pairs are reversed before parsing, so "3412" becomes "1234"
                             // and the value is 0x1234. A malformed string throws out of this
                             // method. The cast keeps only the low 16 bits.
-                            int iLFT = Int32.Parse(FromBigToLittleEndian((String)res[2]), System.Globalization.NumberStyles.HexNumber);
-                            value = (UInt16)iLFT;
+                            int readValue = Int32.Parse(FromBigToLittleEndian((String)res[2]), System.Globalization.NumberStyles.HexNumber);
+                            value = (UInt16)readValue;
                         }
 
                     }
@@ -437,13 +437,13 @@ namespace CommonServices.Common
                         this.m_ConnectionId = String.Empty;
                     }
                     break;
-                case "5acf9421-8950-4d76-845d-0dba019a4944": // COPEN
+                case CANOPEN_ID:
                     // Start connection
-                    byte l_myID = Byte.Parse("1");
-                    object[] m_myID = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
-                    if (m_myID != null && m_myID.Length > 0 && m_myID[0] is Byte)
+                    byte l_myID = Byte.Parse(DEFAULT_NODE_ID);
+                    object[] userConnectionInfo = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
+                    if (userConnectionInfo != null && userConnectionInfo.Length > 0 && userConnectionInfo[0] is Byte)
                     {
-                        l_myID = (Byte)m_myID[0];
+                        l_myID = (Byte)userConnectionInfo[0];
                     }
                     Object[] resultat = m_SystemDevice.ProtocolsManager.Connect(new Object[] { l_myID, null, null, null, CheckOperationAllowed.TIME_OUT });
                     if (resultat != null && resultat.Length > 0 && resultat[0] is String)
@@ -497,7 +497,7 @@ namespace CommonServices.Common
             {
                 // On CANopen the value goes by SDO download with no device lock, and the function
                 // code and index are ignored.
-                case "5acf9421-8950-4d76-845d-0dba019a4944": // COPEN
+                case CANOPEN_ID:
                     if (m_ConnectionId != String.Empty)
                     {
                         // get parameter adress without communication offset ==> slave device parameter adress
@@ -513,7 +513,7 @@ namespace CommonServices.Common
                         string newString = FromLittleToBigEndian(valueStr);
 
                         // manage authorisation
-                        String submitterId = "1";
+                        String submitterId = DEFAULT_NODE_ID;
                         object[] idOwner = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
                         if (idOwner != null && idOwner.Length > 0 && idOwner[0] is Byte)
                         {
@@ -521,7 +521,7 @@ namespace CommonServices.Common
                         }
                         
                         // Success here means only that the service returned a non-null result.
-                        ok = (object[])m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("CAN_SDO_DOWNLOAD", new object[] { m_ConnectionId, index, subindex, "segment", submitterId, newString, TIME_OUT }) != null;
+                        ok = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("CAN_SDO_DOWNLOAD", new object[] { m_ConnectionId, index, subindex, TRANSFERT_TYPE, submitterId, newString, TIME_OUT }) != null;
                         
                     }
                     return ok;
