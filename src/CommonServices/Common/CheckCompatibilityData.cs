@@ -15,7 +15,7 @@ namespace CommonServices.Common
         private readonly IDeviceBrick device;
 
         public CheckCompatibilityData(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             device = serviceOwner;
         }

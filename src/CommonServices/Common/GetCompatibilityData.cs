@@ -18,7 +18,7 @@ namespace CommonServices.Common
 
         private readonly SystemDeviceBrick systemDevice;
         private readonly IParametersManagerPort topologyPM;
-        private IParametersManagerPort devcicePM;
+        private IParametersManagerPort devicePM;
         /// <summary>
         /// Created once on the first run and reused by every getter to turn a value into hex text.
         /// </summary>
@@ -50,7 +50,6 @@ namespace CommonServices.Common
         /// </summary>
         protected override object[] DoExecute(params object[] arguments)
         {
-            string currentPath = string.Empty;
             string result = "";
             string subDeviceDataPath = "";
             IDeviceBrick device = null;
@@ -83,19 +82,19 @@ namespace CommonServices.Common
             }
 
             // get system specificities
-            bool devicePlc3031 = false;
-            devcicePM = null;
+            bool isDriveAtv312 = false;
+            devicePM = null;
            
             if (device != null)
             {
                 // Kept in a field because the getters read device parameters through it. When
                 // there is no device it is null and those getters give "0000".
-                devcicePM = device.ParametersManager;
+                devicePM = device.ParametersManager;
                 // A device id ending in "312" selects the ATV312 topology path and the O1CT/GPRX
                 // area rule.
-                devicePlc3031 = device.DeviceId.EndsWith(DRIVE_ATV312);
+                isDriveAtv312 = device.DeviceId.EndsWith(DRIVE_ATV312);
             }
-            if (devicePlc3031)
+            if (isDriveAtv312)
             {
                 subDeviceDataPath = "MDL#Topology|CFG#System_Current|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_";
             }
@@ -107,7 +106,7 @@ namespace CommonServices.Common
             // AREA value
             result += "0BC2";
             // AREA value for ATV312
-            if (devicePlc3031)
+            if (isDriveAtv312)
             {
                 // On an ATV312 the area comes from device parameters rather than from the topology
                 // Area attribute.
@@ -151,8 +150,7 @@ namespace CommonServices.Common
         private string GetASCIIStringFromVGP()
         {
             string result = "0000";
-            string NDSPath = PATH_VGP;
-            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devicePM == null ? null : devicePM.GetAttribute(PATH_VGP).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -166,8 +164,7 @@ namespace CommonServices.Common
         private string GetASCIIStringFromVFD()
         {
             string result = "0000";
-            string NDSPath = PATH_VFD;
-            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devicePM == null ? null : devicePM.GetAttribute(PATH_VFD).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -221,8 +218,7 @@ namespace CommonServices.Common
         private string GetSPNValue()
         {
             string result = "0000";
-            string NDSPath = PATH_SPN;
-            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devicePM == null ? null : devicePM.GetAttribute(PATH_SPN).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -234,8 +230,7 @@ namespace CommonServices.Common
         private string GetTSPValue()
         {
             string result = "0000";
-            string NDSPath = PATH_TSP;
-            string rawValue = devcicePM == null ? null : devcicePM.GetAttribute(NDSPath).AsString();
+            string rawValue = devicePM == null ? null : devicePM.GetAttribute(PATH_TSP).AsString();
             if (uInt16AttributeForConversion.ChangeFrom(null, rawValue))
             {
                 result += uInt16AttributeForConversion.AsHexString();
@@ -251,8 +246,8 @@ namespace CommonServices.Common
             string result = "0000";
 
             // If either parameter is missing, "0000" is returned.
-            IAttribute o1ct = devcicePM.GetAttribute(PATH_O1CT);
-            IAttribute gprx = devcicePM.GetAttribute(PATH_GPRX);
+            IAttribute o1ct = devicePM.GetAttribute(PATH_O1CT);
+            IAttribute gprx = devicePM.GetAttribute(PATH_GPRX);
 
             // Check if GPRX and O1CT exists
             if (gprx != null && o1ct != null)
