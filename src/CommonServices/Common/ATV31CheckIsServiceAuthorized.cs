@@ -14,7 +14,7 @@ namespace CommonServices.Common
     /// </summary>
     public class ATV31CheckIsServiceAuthorized : CheckIsServiceAuthorized
     {
-        private bool serviceInitatialzed = false;
+        private bool serviceInitialized = false;
         private bool isDisplay = false;
 
         /// <summary>

@@ -203,7 +203,7 @@ namespace CommonServices.CommonIdentification
         private CompatResult CheckReferenceCompatibility()
         {
             ushort tspDevice = 0;
-            ushort tspApi = 0;
+            ushort vgpApi = 0;
             CompatResult result = CompatResult.OK;
 
             string devicePath = "ATV31#DEV#{0}#DeviceModule.CD.ParameterModel";
@@ -227,21 +227,21 @@ namespace CommonServices.CommonIdentification
                 }
                 if (retReadVGP != null && retReadVGP.Length == 2)
                 {
-                    tspApi = UInt16.Parse((string)retReadVGP[1], System.Globalization.NumberStyles.HexNumber);
+                    vgpApi = UInt16.Parse((string)retReadVGP[1], System.Globalization.NumberStyles.HexNumber);
                 }
 
                 // A VGP or TSP mismatch is flagged only when the drive VGP is 2. A TSP-only
                 // mismatch is always flagged.
-                if (initVGP != tspApi)
+                if (initVGP != vgpApi)
                 {
                     if (initTSP != tspDevice)
                     {
-                        if (tspApi == 2)
+                        if (vgpApi == 2)
                             result = CompatResult.VGPTSP;
                     }
                     else
                     {
-                        if (tspApi == 2)
+                        if (vgpApi == 2)
                             result = CompatResult.VGP;
                     }
                 }
@@ -250,7 +250,7 @@ namespace CommonServices.CommonIdentification
 
                 // The firmware prompt applies only when the project and drive VGP both equal 2.
                 // Answering No, or a use case that matches no prompt, gives NOK_FIRMWARE.
-                if (tspApi == initVGP && tspApi == 2)
+                if (vgpApi == initVGP && vgpApi == 2)
                 {
                     //firmware test
                     string tempFirmware = this.device.extraDataParametersManager.GetAttribute(TEMPFIRMWAREPATH).AsString();
@@ -313,21 +313,21 @@ namespace CommonServices.CommonIdentification
         /// <param name="vendorName">The device name</param>
         private void SetDeviceInformation(string vendorName)
         {
-            Object[] retReadSerialNumber1 = null;
+            Object[] retReadSerialNumber = null;
             string serialNumberAscii = null;
             string serialNumberFormatted = " ";
 
             // The four reads are concatenated into one string. At least 16 characters are needed
             // for indexes 7 to 15; fewer, after a failed read, leave a single-space value.
-            ushort[] serialNumberMsb = new ushort[] { 1673, 1674, 1675, 1676 };
+            ushort[] serialNumberAddresses = new ushort[] { 1673, 1674, 1675, 1676 };
 
             // Here we read each part of the serial number
-            for (ushort i = 0; i < serialNumberMsb.Length; i++)
+            for (ushort i = 0; i < serialNumberAddresses.Length; i++)
             {
-                retReadSerialNumber1 = this.ReadParameter(serialNumberMsb[i]);
-                if (retReadSerialNumber1 == null || retReadSerialNumber1.Length != 2)
+                retReadSerialNumber = this.ReadParameter(serialNumberAddresses[i]);
+                if (retReadSerialNumber == null || retReadSerialNumber.Length != 2)
                     break;
-                serialNumberAscii = serialNumberAscii + retReadSerialNumber1[1];
+                serialNumberAscii = serialNumberAscii + retReadSerialNumber[1];
             }
 
             if (serialNumberAscii != null && serialNumberAscii.Length >= 16)
