@@ -229,9 +229,9 @@ namespace CommonServices.CommonIdentification
             IAttribute extraDataDowngradedCom = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDCOMPATH);
             IAttribute extraDataDowngradedMode = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDMODEPATH);
             // vgpPath holds {0} twice; both are replaced by m_Drive, e.g. "ATB#DriveAtv31_VGP".
-            IAttribute vfdAttribute = systemDevice.ParametersManager.GetAttribute(string.Format(vgpPath, m_Drive));
+            IAttribute vgpAttribute = systemDevice.ParametersManager.GetAttribute(string.Format(vgpPath, m_Drive));
 
-            IAttribute compatibilityModePath = (IAttribute)extraDataProvider.GetElement(COMPATIBILITYMODEPATH);
+            IAttribute compatibilityModeAttribute = (IAttribute)extraDataProvider.GetElement(COMPATIBILITYMODEPATH);
 
             IDeviceBrick topologyDevice = null;
             // Only the first sub-device is used; the break stops after one. With no sub-devices,
@@ -250,9 +250,9 @@ namespace CommonServices.CommonIdentification
 
             try
             {
-                if (vfdAttribute != null)
+                if (vgpAttribute != null)
                 {
-                    vgpDevice = UInt16.Parse(vfdAttribute.AsString());
+                    vgpDevice = UInt16.Parse(vgpAttribute.AsString());
                 }
                 else
                 {
@@ -286,10 +286,10 @@ namespace CommonServices.CommonIdentification
                     // nothing is changed.
                     if (vgpDevice < driveMinimumVGP)
                     {
-                        extraDataDowngradedMode.ChangeFromString(this, "DOWNLOAD_ONLY");
+                        extraDataDowngradedMode.ChangeFromString(this, _DOWNLOAD_ONLY_MODE);
                         if (vgpApi > vgpDevice)
                         {
-                            compatibilityModePath.ChangeFromString(this, "DRIVE_INCONSISTENT");
+                            compatibilityModeAttribute.ChangeFromString(this, _DRIVE_INCONST_CMPT_MODE);
                             extraDataDowngradedCom.ChangeFrom(this, true);
                         }
                         compatible = true;
@@ -297,21 +297,21 @@ namespace CommonServices.CommonIdentification
                     else if (vgpDevice > vgpApi)
                     {
                         compatible = true;
-                        extraDataDowngradedMode.ChangeFromString(this, "DRIVE_LESS");
-                        compatibilityModePath.ChangeFromString(this, "DRIVE_LESS");
+                        extraDataDowngradedMode.ChangeFromString(this, _DRIVE_LESS_MODE);
+                        compatibilityModeAttribute.ChangeFromString(this, _DRIVE_LESS_CMPT_MODE);
                         // In DRIVE_LESS, a project TSP above the drive VGP overrides the
                         // compatibility mode to DEVICE_INCONSISTENT.
                         if (deviceTSP > vgpApi)
                         {
-                            compatibilityModePath.ChangeFromString(this, "DEVICE_INCONSISTENT");
+                            compatibilityModeAttribute.ChangeFromString(this, _DEVICE_INCONST_CMPT_MODE);
                         }
                         extraDataDowngradedCom.ChangeFrom(this, true);
                     }
                     else if (vgpDevice < vgpApi && vgpDevice >= driveMinimumVGP)
                     {
                         compatible = true;
-                        extraDataDowngradedMode.ChangeFromString(this, "DRIVE_SUP");
-                        compatibilityModePath.ChangeFromString(this, "DRIVE_SUP");
+                        extraDataDowngradedMode.ChangeFromString(this, _DRIVE_SUP_MODE);
+                        compatibilityModeAttribute.ChangeFromString(this, _DRIVE_SUPR_CMPT_MODE);
                         extraDataDowngradedCom.ChangeFrom(this, true);
                     }
                 }
@@ -336,11 +336,11 @@ namespace CommonServices.CommonIdentification
             ushort apiVGP = 0;
 
             string vgpSupportedList = VGPPath + "|PPT#SupportedValues";
-            IAttribute vfdAttribute = systemDevice.ParametersManager.GetAttribute(string.Format(vgpSupportedList, m_Drive));
+            IAttribute vgpAttribute = systemDevice.ParametersManager.GetAttribute(string.Format(vgpSupportedList, m_Drive));
             
-            if (vfdAttribute != null)
+            if (vgpAttribute != null)
             {
-                List<string> vgpList = vfdAttribute.AsObject() as List<string>;
+                List<string> vgpList = vgpAttribute.AsObject() as List<string>;
                 // A missing cast to List<string> makes vgpList null and throws here; unlike
                 // TestDeviceVGP, there is no catch. Entries that do not parse set listVGP to 0, so
                 // they never raise the maximum.
@@ -367,7 +367,7 @@ namespace CommonServices.CommonIdentification
                     IAttribute extraDataDowngradedCom = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDCOMPATH);
                     IAttribute extraDataDowngradedMode = systemDevice.extraDataParametersManager.GetAttribute(DOWNGRADEDMODEPATH);
                     extraDataDowngradedCom.ChangeFrom(this, true);
-                    extraDataDowngradedMode.ChangeFromString(this, "DRIVE_SUP");
+                    extraDataDowngradedMode.ChangeFromString(this, _DRIVE_SUP_MODE);
                 }
             }
 
@@ -584,16 +584,16 @@ namespace CommonServices.CommonIdentification
         }
 
         /// <summary>
-        /// Compare Area parameter between ATV61 and the current connected drive.
+        /// Compare Area parameter between the project and the current connected drive.
         /// </summary>
         /// <returns>True if the areas are equal. False otherwise</returns>
         private bool CompareArea()
         {
-            ushort areaConnectedDrive = 0;
-            ushort areaATV61 = 0;
+            ushort areaDevice = 0;
+            ushort areaDrive = 0;
             bool areaEqual = false;
 
-            const ushort areaATV312 = 3010;
+            const ushort areaAddress = 3010;
             string path = @"MDL#Topology|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_Area";
             IAttribute attributeArea = systemDevice.ParametersManager.GetAttribute(String.Format(path, m_Drive));
             // The text region maps to the drive code: Europe is 1, Asia is 3, anything else is 0.
@@ -604,23 +604,23 @@ namespace CommonServices.CommonIdentification
                 switch (attributeArea.AsString())
                 {
                     case "Europe":
-                        areaConnectedDrive = 1;
+                        areaDevice = 1;
                         break;
                     case "Asia":
-                        areaConnectedDrive = 3;
+                        areaDevice = 3;
                         break;
                     default:
                         break;
                 }
 
             
-                if (ReadCompatParameter(areaATV312,ref areaATV61))
+                if (ReadCompatParameter(areaAddress,ref areaDrive))
                 {
-                    if (areaATV61 == 0)//ATV61 is standard
+                    if (areaDrive == 0)//the drive is standard
                     {
                         areaEqual = true;
                     }
-                    else if (areaConnectedDrive == areaATV61)
+                    else if (areaDevice == areaDrive)
                     {
                         areaEqual = true;
                     }
