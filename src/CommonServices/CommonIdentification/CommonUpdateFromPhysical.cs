@@ -86,7 +86,7 @@ namespace CommonServices.CommonIdentification
     #endregion //ATTRIBUTES FORMAT ARTGUI
 
     public CommonUpdateFromPhysical(string SERVICE_ID, DD.SysDev.Architecture.IDeviceBrick serviceOwner)
-    : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+    : base(SERVICE_ID, serviceOwner)
     {
       systemDevice = (DD.SysDev.Architecture.SystemDeviceBrick)serviceOwner;
     }
@@ -158,7 +158,7 @@ namespace CommonServices.CommonIdentification
 
           if (currentDriveType == DRIVE_ATV312)
           {
-            clean = clean && setOPtionBoardInformation();
+            clean = clean && setOptionBoardInformation();
             // The identification of the type not detected is cleared so only one drive branch
             // holds a reference and version.
             systemDevice.parametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#DriveAtv31_Temp|PRM#DriveAtv31_Identification|ATB#DriveAtv31_Reference").ChangeFrom(this, string.Empty);
@@ -180,14 +180,14 @@ namespace CommonServices.CommonIdentification
           {
             // The version read into the temporary path is first written to the current ATV31
             // version, then overwritten below by the value built from a fresh identification read.
-            string str = "MDL#Topology|CFG#System_Current|CFG#DriveAtv31_Current|PRM#DriveAtv31_Identification|ATB#DriveAtv31_Version";
+            string currentVersionPath = "MDL#Topology|CFG#System_Current|CFG#DriveAtv31_Current|PRM#DriveAtv31_Identification|ATB#DriveAtv31_Version";
             string vers = systemDevice.extraDataParametersManager.GetAttribute(TEMPFIRMWAREPATH).AsString();
-            systemDevice.parametersManager.GetAttribute(str).ChangeFrom(this, vers);
-            string[] schIden = ZallanexIdentification();
+            systemDevice.parametersManager.GetAttribute(currentVersionPath).ChangeFrom(this, vers);
+            string[] identification = ZallanexIdentification();
             string firmwareVersion = string.Empty;
-            if (schIden != null && schIden.Length != 0 && schIden.Length == 3)
+            if (identification != null && identification.Length != 0 && identification.Length == 3)
             {
-              string temp = schIden[2];
+              string temp = identification[2];
               if (temp.Length > 3)
               {
                 if (currentDriveType == DRIVE_ATV31)
@@ -205,7 +205,7 @@ namespace CommonServices.CommonIdentification
             }
             // If the identification does not have exactly three entries, the version is written as
             // an empty string.
-            systemDevice.parametersManager.GetAttribute(str).ChangeFrom(this, firmwareVersion);
+            systemDevice.parametersManager.GetAttribute(currentVersionPath).ChangeFrom(this, firmwareVersion);
           }
         }
         finally
@@ -267,19 +267,19 @@ namespace CommonServices.CommonIdentification
       string reference = string.Empty;
       string firmwareVersion = string.Empty;
       string firmwareVersionToDisplay=string.Empty;
-      string hardwareVersion = string.Empty;
+      string serialNumberAscii = string.Empty;
       string serialNumber = " ";
 
       //Lecture of Zallanex identification
-      string[] schIden = ZallanexIdentification();
-      if (schIden != null)
+      string[] identification = ZallanexIdentification();
+      if (identification != null)
       {
         #region resolve vendor,reference,hardware and firmware version
-        if (schIden.Length == 3)
+        if (identification.Length == 3)
         {
-          vendorName = schIden[0];
-          reference = schIden[1];
-          string temp = schIden[2];
+          vendorName = identification[0];
+          reference = identification[1];
+          string temp = identification[2];
           if (temp.Length > 3)
           {
             if (currentDriveType == DRIVE_ATV31)
@@ -332,16 +332,16 @@ namespace CommonServices.CommonIdentification
       if (systemDevice.ProtocolManager.GetActiveProtocol() != CANOPEN_ID)
       {
         #region Internal CTL Serial Number
-        ushort[] encodedSerial = new ushort[] {0x0689, 0x068A, 0x068B, 0x068C};
+        ushort[] serialNumberAddresses = new ushort[] {0x0689, 0x068A, 0x068B, 0x068C};
 
         // The four words are appended in address order; one failed read stops the loop and marks
         // the step as failed.
-        for (ushort i = 0; i < encodedSerial.Length; i++)
+        for (ushort i = 0; i < serialNumberAddresses.Length; i++)
         {
-          object[] encodedserial = ReadParameter(encodedSerial[i]);
-          if (encodedserial != null && encodedserial.Length == 2)
+          object[] serialRead = ReadParameter(serialNumberAddresses[i]);
+          if (serialRead != null && serialRead.Length == 2)
           {
-            hardwareVersion = hardwareVersion + encodedserial[1];
+            serialNumberAscii = serialNumberAscii + serialRead[1];
           }
           else
           {
@@ -350,12 +350,12 @@ namespace CommonServices.CommonIdentification
           }
         }
         // Fewer than 16 characters leaves the placeholder single space as the serial number.
-        if (hardwareVersion.Length > 15 && hardwareVersion != string.Empty)
+        if (serialNumberAscii.Length > 15 && serialNumberAscii != string.Empty)
         {
           // The serial number is built only from characters 7 to 15 of the concatenated words,
           // with a fixed "XX X" prefix; e.g. characters "123456789" at those positions give "XX X1
           // 23 456 789".
-          serialNumber = "XX X" + hardwareVersion[7] + " " + hardwareVersion[8] + hardwareVersion[9]+ " " + hardwareVersion[10] + hardwareVersion[11] + hardwareVersion[12] + " " + hardwareVersion[13] + hardwareVersion[14] + hardwareVersion[15];
+          serialNumber = "XX X" + serialNumberAscii[7] + " " + serialNumberAscii[8] + serialNumberAscii[9]+ " " + serialNumberAscii[10] + serialNumberAscii[11] + serialNumberAscii[12] + " " + serialNumberAscii[13] + serialNumberAscii[14] + serialNumberAscii[15];
         }
 
         #endregion
@@ -404,21 +404,21 @@ namespace CommonServices.CommonIdentification
     {
       bool clean = true;
 
-      string hardwareVersion = "";
+      string serialNumberAscii = "";
       string firmwareVersion = "";
-      object[] powerEncodedSerial = new object[0];
+      object[] powerBoardRead = new object[0];
       string firmwareVersionToDisplay = string.Empty;
       string displayPowerBoardSerialNumber = " ";
       string firmwareVersionToDisplayinIRD = null;
       if (systemDevice.ProtocolManager.GetActiveProtocol() != CANOPEN_ID)
       {
-        ushort[] encodedSerial = new ushort[] {0x0684, 0x0685, 0x0686, 0x0687};
-        for (ushort i = 0; i < encodedSerial.Length; i++)
+        ushort[] serialNumberAddresses = new ushort[] {0x0684, 0x0685, 0x0686, 0x0687};
+        for (ushort i = 0; i < serialNumberAddresses.Length; i++)
         {
-          powerEncodedSerial = ReadParameter(encodedSerial[i]);
-          if (powerEncodedSerial != null && powerEncodedSerial.Length == 2)
+          powerBoardRead = ReadParameter(serialNumberAddresses[i]);
+          if (powerBoardRead != null && powerBoardRead.Length == 2)
           {
-           hardwareVersion = hardwareVersion + powerEncodedSerial[1];
+           serialNumberAscii = serialNumberAscii + powerBoardRead[1];
           }
           else
           {
@@ -426,20 +426,20 @@ namespace CommonServices.CommonIdentification
             break;
           }
         }
-        if (hardwareVersion != string.Empty && hardwareVersion.Length > 15)
+        if (serialNumberAscii != string.Empty && serialNumberAscii.Length > 15)
         {
-          displayPowerBoardSerialNumber = "XX X" + hardwareVersion[7] + " " + hardwareVersion[8] + hardwareVersion[9] + " " + hardwareVersion[10] + hardwareVersion[11] + hardwareVersion[12] + " " + hardwareVersion[13] + hardwareVersion[14] + hardwareVersion[15];
+          displayPowerBoardSerialNumber = "XX X" + serialNumberAscii[7] + " " + serialNumberAscii[8] + serialNumberAscii[9] + " " + serialNumberAscii[10] + serialNumberAscii[11] + serialNumberAscii[12] + " " + serialNumberAscii[13] + serialNumberAscii[14] + serialNumberAscii[15];
         }
         
       }
       
       // Firmware version
-      powerEncodedSerial = ReadParameter(VER1_ADDRESS);
+      powerBoardRead = ReadParameter(VER1_ADDRESS);
 
-      if (powerEncodedSerial != null && powerEncodedSerial.Length == 2)
+      if (powerBoardRead != null && powerBoardRead.Length == 2)
       {
 
-        firmwareVersion = powerEncodedSerial[1].ToString();
+        firmwareVersion = powerBoardRead[1].ToString();
         // The version text must have at least four characters, e.g. "5154" gives "V5.1IE54" for
         // display and "V5.1IEXX" for the model.
         firmwareVersionToDisplay = "V" + firmwareVersion[0] + "." + firmwareVersion[1] + "IE" + firmwareVersion[2] + firmwareVersion[3];
@@ -465,20 +465,20 @@ namespace CommonServices.CommonIdentification
     private bool setControlBoardInformation()
     {
       bool clean = true;
-      object[] encodedserial;
+      object[] versionRead;
       string firmwareVersion = null;
-      string firmwareVersionr = string.Empty;
-      string firmareVersionToDisplay = string.Empty;
+      string rawVersion = string.Empty;
+      string firmwareVersionToDisplay = string.Empty;
 
       // Firmware version 
-      encodedserial = ReadParameter(VER2_ADDRESS);
+      versionRead = ReadParameter(VER2_ADDRESS);
 
-      if (encodedserial != null && encodedserial.Length == 2)
+      if (versionRead != null && versionRead.Length == 2)
       {
 
-        firmwareVersionr = encodedserial[1].ToString();
-        firmwareVersion = "V" + firmwareVersionr[0] + "." + firmwareVersionr[1] + "IEXX";
-        firmareVersionToDisplay = "V" + firmwareVersionr[0] + "." + firmwareVersionr[1] + "IE" + firmwareVersionr[2] + firmwareVersionr[3];
+        rawVersion = versionRead[1].ToString();
+        firmwareVersion = "V" + rawVersion[0] + "." + rawVersion[1] + "IEXX";
+        firmwareVersionToDisplay = "V" + rawVersion[0] + "." + rawVersion[1] + "IE" + rawVersion[2] + rawVersion[3];
 
       }
       else
@@ -487,40 +487,40 @@ namespace CommonServices.CommonIdentification
       }
 
       systemDevice.ParametersManager.GetAttribute(ATTRIBUTE_POWER_BOARD_VERSION).ChangeFrom(this, firmwareVersion);
-      systemDevice.extraDataParametersManager.GetAttribute(POWERBRD_FIRMWARE_VERSION_TOBE_DISPLAYED).ChangeFrom(this, firmareVersionToDisplay);
+      systemDevice.extraDataParametersManager.GetAttribute(POWERBRD_FIRMWARE_VERSION_TOBE_DISPLAYED).ChangeFrom(this, firmwareVersionToDisplay);
       // This copies the serial number stored by the previous step, so setPowerBoardInformation
       // must run first.
       systemDevice.ParametersManager.GetAttribute(ATTRIBUTE_POWER_BOARD_SERIAL_NUMBER).ChangeFrom(this, systemDevice.ParametersManager.GetAttribute(ATTRIBUTE_CONTROL_BOARD_SERIAL_NUMBER).AsString());
-      systemDevice.ParametersManager.GetAttribute(ATTRIBUTE_POWER_BOARD_VERSION_TO_DISPLAY).ChangeFrom(this, firmareVersionToDisplay);
+      systemDevice.ParametersManager.GetAttribute(ATTRIBUTE_POWER_BOARD_VERSION_TO_DISPLAY).ChangeFrom(this, firmwareVersionToDisplay);
 
       return clean;
     }
 
-    private bool setOPtionBoardInformation()
+    private bool setOptionBoardInformation()
     {
       bool clean = true;
-      object[] encodedserial;
-      object[] encodedserialr;
+      object[] o1ctRead;
+      object[] gprxRead;
 
-      encodedserial = ReadParameter(O1CT_ADDRESS);
+      o1ctRead = ReadParameter(O1CT_ADDRESS);
       // Both addresses are read before either result is checked, so one failed read does not skip
       // the other.
-      encodedserialr = ReadParameter(GPRX_ADDRESS);
-      if (encodedserialr != null && 2 == encodedserialr.Length)
+      gprxRead = ReadParameter(GPRX_ADDRESS);
+      if (gprxRead != null && 2 == gprxRead.Length)
       {
-        string GprxCard = encodedserialr[1].ToString();
-        systemDevice.parametersManager.GetAttribute(ATTRIBUTE_GPRX).ChangeFromString(this, GprxCard);
+        string gprx = gprxRead[1].ToString();
+        systemDevice.parametersManager.GetAttribute(ATTRIBUTE_GPRX).ChangeFromString(this, gprx);
       }
       else
       {
         clean = false;
       }
-      if (encodedserial != null && 2 == encodedserial.Length)
+      if (o1ctRead != null && 2 == o1ctRead.Length)
       {
         // The O1CT value is parsed as hexadecimal text and stored as a number; the GPRX value is
         // stored as its text.
-        ushort CT_UI = ushort.Parse(encodedserial[1].ToString(), System.Globalization.NumberStyles.HexNumber);
-        systemDevice.parametersManager.GetAttribute(ATTRIBUTE_O1CT).ChangeFrom(this, CT_UI);
+        ushort o1ct = ushort.Parse(o1ctRead[1].ToString(), System.Globalization.NumberStyles.HexNumber);
+        systemDevice.parametersManager.GetAttribute(ATTRIBUTE_O1CT).ChangeFrom(this, o1ct);
       }
       else
       {
@@ -536,14 +536,14 @@ namespace CommonServices.CommonIdentification
     private bool IsStandardMode()
     {
       //Added as a part of Multiple access to PI-CON/CAN devices
-      bool IsStandardMode = false;
+      bool isStandardMode = false;
       if (null != systemDevice)
       {
         IAttribute switchMode = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#SwitchMode");
         if (null != switchMode && "STANDARD_ONLY" == switchMode.AsString())
-          IsStandardMode = true;
+          isStandardMode = true;
       }
-      return IsStandardMode;
+      return isStandardMode;
     }
   }
 }
