@@ -56,7 +56,7 @@ namespace CommonServices.DeviceConversion
             // Stays false unless the user confirms the dialog with OK.
             bool dialogResult = false;
             // Switches both mode attributes before any value is read or written.
-            SetExportModeForConversion();
+            SetExpertModeForConversion();
 
 
             // Placeholders; the dialog selection overwrites them before anything is written.
@@ -77,22 +77,22 @@ namespace CommonServices.DeviceConversion
             {
                 #region GET THE REFERENCE FIRMWARE AND VERSION OF ATV31 DRIVE
                 // In ModelDDS the ATV31 Drive Reference is in folder DriveAtv31_Current
-                IParameter atv31ConfigurationD = structures[0].Model.GetConfiguration("DriveAtv31_Current").GetParameter("DriveAtv31_Identification");
+                IParameter atv31Identification = structures[0].Model.GetConfiguration("DriveAtv31_Current").GetParameter("DriveAtv31_Identification");
                 // Reads from structures[0], so the list must hold at least one entry.
-                driveReference = atv31ConfigurationD.GetAttribute("DriveAtv31_Reference").AsDisplayedValue();
-                oldFw = atv31ConfigurationD.GetAttribute("DriveAtv31_Version").AsDisplayedValue();
+                driveReference = atv31Identification.GetAttribute("DriveAtv31_Reference").AsDisplayedValue();
+                oldFw = atv31Identification.GetAttribute("DriveAtv31_Version").AsDisplayedValue();
                 #endregion
 
                 #region GO TO THE DD RELEASE TABLE TO LOAD ALL THE POSSIBLE VALUES FROM ATV312 BY USING MODULE AS MODELSDDS
                 // Fetched here because the unsupported-reference branch below uses it for the
                 // warning.
                 functionsManagerBrick = this.kernel.ElementsProvider.GetElement<DD.FM.Architecture.FunctionsManagerBrick>("ATV31#FunctionModule#FunctionModule.DD.UserFunctions");
-                ParametersManager.Architecture.ParametersManagerBrick parameterMangerBrick = this.kernel.ElementsProvider.GetElement<ParametersManager.Architecture.ParametersManagerBrick>(TOPOLOGY_PROVIDER_PATH);
+                ParametersManager.Architecture.ParametersManagerBrick parameterManagerBrick = this.kernel.ElementsProvider.GetElement<ParametersManager.Architecture.ParametersManagerBrick>(TOPOLOGY_PROVIDER_PATH);
 
-                ListOfStringsAttribute referenceSupportedValues = parameterMangerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference|PPT#SupportedValues") as ListOfStringsAttribute;
-                ListOfStringsAttribute firmwareSupportedValues = parameterMangerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Version|PPT#SupportedValues") as ListOfStringsAttribute;
-                ListOfStringsAttribute referenceSupportedValues_52IE55 = parameterMangerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference_52IE55|PPT#SupportedValues") as ListOfStringsAttribute;
-                ListOfStringsAttribute referenceSupportedValues_51IE54 = parameterMangerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference_51IE54|PPT#SupportedValues") as ListOfStringsAttribute;
+                ListOfStringsAttribute referenceSupportedValues = parameterManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference|PPT#SupportedValues") as ListOfStringsAttribute;
+                ListOfStringsAttribute firmwareSupportedValues = parameterManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Version|PPT#SupportedValues") as ListOfStringsAttribute;
+                ListOfStringsAttribute referenceSupportedValues_52IE55 = parameterManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference_52IE55|PPT#SupportedValues") as ListOfStringsAttribute;
+                ListOfStringsAttribute referenceSupportedValues_51IE54 = parameterManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#DriveAtv312_Current|PRM#DriveAtv312_Identification|ATB#DriveAtv312_Reference_51IE54|PPT#SupportedValues") as ListOfStringsAttribute;
                 // The reference list is replaced by the V5.2IE55 list below when the reference
                 // ends in "S6".
                 reference = referenceSupportedValues.AsList();
@@ -229,7 +229,7 @@ namespace CommonServices.DeviceConversion
         /// Writes EXPERT_MODE to the IsStandardMode attribute of both drive models. An attribute
         /// that is not found is skipped.
         /// </summary>
-        private void SetExportModeForConversion()
+        private void SetExpertModeForConversion()
         {
             ParametersManager.Valorizations.Attributes.IAttribute atv31AtbGenMode = systemDevice.ParametersManager.GetAttribute(MODE_ATB_ATV31);
             ParametersManager.Valorizations.Attributes.IAttribute atv312AtbGenMode = systemDevice.ParametersManager.GetAttribute(MODE_ATB_ATV312);

@@ -56,8 +56,8 @@ namespace CommonServices.DeviceConversion
                 parametersManagerElementCopier.AddAttributeToCopy("Value", "Value");
 
 
-                ParametersManagerElementCopier opp_parametersManagerElementCopier = new ParametersManagerElementCopier();
-                opp_parametersManagerElementCopier.AddAttributeToCopy("OperateVisible", "OperateVisible");
+                ParametersManagerElementCopier operateVisibleElementCopier = new ParametersManagerElementCopier();
+                operateVisibleElementCopier.AddAttributeToCopy("OperateVisible", "OperateVisible");
 
 
                 // Only the first sub-device is used. With none, device stays null and the next
@@ -109,7 +109,7 @@ namespace CommonServices.DeviceConversion
                                 }
                                 if ((parameterFromAtv31.GetAttribute("OperateVisible") != null) && (configurationFromDevice.GetParameter(parameterFromAtv31.Id) != null))
                                 {
-                                    opp_parametersManagerElementCopier.CopyParameter(parameterFromAtv31, configurationFromDevice.GetParameter(parameterFromAtv31.Id));
+                                    operateVisibleElementCopier.CopyParameter(parameterFromAtv31, configurationFromDevice.GetParameter(parameterFromAtv31.Id));
                                 }
                             }
 
@@ -122,26 +122,26 @@ namespace CommonServices.DeviceConversion
                         device.ParentDevice.ExtraDataParametersManager.GetAttribute(OPERATE_VISITED_ATT).ChangeFrom(this, true);
 
                         // Copy the monitoring parameters; those missing from the target group are added from the RAM configuration.
-                        IGroup atv31rgpP = atv31.GetGroup("OperateMonitoringParameters");
-                        IGroup ramGroup = atv312.GetGroup("OperateMonitoringParameters");
-                        if ((atv31rgpP != null) && (ramGroup != null))
+                        IGroup atv31Group = atv31.GetGroup("OperateMonitoringParameters");
+                        IGroup atv312Group = atv312.GetGroup("OperateMonitoringParameters");
+                        if ((atv31Group != null) && (atv312Group != null))
                         {
-                            foreach (IParameter parameter in atv31rgpP.GetParameters())
+                            foreach (IParameter parameter in atv31Group.GetParameters())
                             {
-                                IParameter pTmp = ramGroup.GetParameter(parameter.Id);
-                                if (pTmp != null)
+                                IParameter atv312Parameter = atv312Group.GetParameter(parameter.Id);
+                                if (atv312Parameter != null)
                                 {
-                                    parametersManagerElementCopier.CopyParameter(parameter, pTmp);
+                                    parametersManagerElementCopier.CopyParameter(parameter, atv312Parameter);
                                 }
                                 else
                                 {
                                     // A missing monitoring parameter is taken from the target's
                                     // own RAM configuration, so it keeps the target value, not the
                                     // saved one. The RAM configuration must exist.
-                                    IParameter temp = atv312.GetConfiguration("RAM").GetParameter(parameter.Id);
-                                    if (temp != null)
+                                    IParameter ramParameter = atv312.GetConfiguration("RAM").GetParameter(parameter.Id);
+                                    if (ramParameter != null)
                                     {
-                                        ramGroup.AddParameter(temp, temp.Id);
+                                        atv312Group.AddParameter(ramParameter, ramParameter.Id);
                                     }
                                 }
                             }
