@@ -62,8 +62,8 @@ namespace CommonSystemServices
 
                         // Built as "<DomainId>#DEV#<driveId>#DeviceModule.CD.ParameterModel"; it
                         // must match the path the drive model is registered under.
-                        string ps2PmGuid = this.kernel.DomainId + "#DEV#" + driveId + "#DeviceModule.CD.ParameterModel";
-                        m_ps2PmPort = (IPs2ParametersManagerPort)(this.kernel.ElementsProvider.GetElement<ParametersManager.Architecture.ParametersManagerBrick>(ps2PmGuid).parameterManagerPort);
+                        string ps2PmPath = this.kernel.DomainId + "#DEV#" + driveId + "#DeviceModule.CD.ParameterModel";
+                        m_ps2PmPort = (IPs2ParametersManagerPort)(this.kernel.ElementsProvider.GetElement<ParametersManager.Architecture.ParametersManagerBrick>(ps2PmPath).parameterManagerPort);
                     }
                     catch
                     {
@@ -104,7 +104,7 @@ namespace CommonSystemServices
                             double val = 0;
                             if (tempValue != 0)
                             {
-                                val = Convert.ToDouble(tempValue / J1939_FREQ_ANGLE_RATIO);
+                                val = tempValue / J1939_FREQ_ANGLE_RATIO;
                                 result = val.ToString();
                             }
                         }
@@ -182,7 +182,7 @@ namespace CommonSystemServices
 
                 if (this.Ps2PMPort != null)
                 {
-                    double maxValue = Double.Parse(((IAttribute)((IParameter)relatedAttribute.Parent).GetAttribute("MaxValue")).AsString(), System.Globalization.CultureInfo.InvariantCulture);
+                    double maxValue = Double.Parse(((IParameter)relatedAttribute.Parent).GetAttribute("MaxValue").AsString(), System.Globalization.CultureInfo.InvariantCulture);
                     ushort valueFromCalcul;
                     double valueFromResult;
                     if (UInt16.TryParse(result, out valueFromCalcul)) {

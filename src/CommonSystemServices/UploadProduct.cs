@@ -27,7 +27,7 @@ namespace CommonSystemServices
 
         #region Fields
         private readonly IDeviceBrick systemDevice;
-        private bool uploadSuceeded = false;
+        private bool uploadSucceeded = false;
         #endregion Fields
 
         #region Constructor
@@ -61,7 +61,7 @@ namespace CommonSystemServices
         /// <returns>The upload result.</returns>
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            return new object[] { uploadSuceeded };
+            return new object[] { uploadSucceeded };
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace CommonSystemServices
         /// <param name="arguments">No parameters.</param>
         protected override void OnRun(params object[] arguments)
         {
-            uploadSuceeded = true;
+            uploadSucceeded = true;
             bool executeBackup = true;
 
             IAttribute uploadDownloadRunningAttribute = systemDevice.ExtraDataParametersManager.GetAttribute(UPLOAD_DOWNLOAD_RUNNING_ATTRIBUTE_PATH);
@@ -95,7 +95,7 @@ namespace CommonSystemServices
             {
                 try
                 {
-                    uploadSuceeded = LaunchUpload(systemDevice);
+                    uploadSucceeded = LaunchUpload(systemDevice);
                 }
                 finally
                 {
