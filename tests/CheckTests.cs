@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1 to 5: command checks, modules to load, compatibility, CFF fault check.</summary>
+    /// <summary>Command checks, modules to load, compatibility, CFF fault check.</summary>
     public class CheckTests
     {
         private const string States = "MDL#Environment|CFG#States|CFG#DeviceStates|PRM#";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 9 and 10: device conversion of a saved ATV31 project to the ATV312.</summary>
+    /// <summary>Device conversion of a saved ATV31 project to the ATV312.</summary>
     public class ConversionTests
     {
         private const string Saved31 = "saved MDL#Topology|CFG#System_Current|CFG#DriveAtv31_Current|PRM#DriveAtv31_Identification|ATB#DriveAtv31_";

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 6 to 8: the Modbus reference, topology and identification services.</summary>
+    /// <summary>The Modbus reference, topology and identification services.</summary>
     public class IdentificationTests
     {
         private const string Current31 = "MDL#Topology|CFG#System_Current|CFG#DriveAtv31_Current|";

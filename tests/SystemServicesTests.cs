@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 11 to 15: value conversions, synchronisation loops, upload, multi-loader dialog.</summary>
+    /// <summary>Value conversions, synchronisation loops, upload, multi-loader dialog.</summary>
     public class SystemServicesTests
     {
         private const string Acc = "MDL#DeviceParameters|CFG#RAM|PRM#ACC|ATB#Value";
